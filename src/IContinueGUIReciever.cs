@@ -1,0 +1,6 @@
+using UnityEngine.EventSystems;
+
+public interface IContinueGUIReciever : IEventSystemHandler
+{
+    void OnCircleFullGauge(bool restart);
+}
