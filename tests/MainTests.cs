@@ -70,7 +70,7 @@ public class MainTests : GameTest
     [Fact]
     public void LyingWronglyOrSittingUpInTheTalkIsScoldedUntilTheUserLiesBackDown()
     {
-        StartMain();
+        StartMain(5);
         Run(Back);
         Until(() => Output.Contains("Jalbevik plays 105"), 3);
         Run(Left);
@@ -99,9 +99,12 @@ public class MainTests : GameTest
         Run(Right);
         Until(() => Output.Contains("Jalbevik plays 142"), 90);
         string choices = string.Concat(Regex.Matches(Output, @" => (\w+),(\d)").Select(m => m.Groups[1].Value == "EarPick_Normal" ? "N" : m.Groups[2].Value));
+        var maxima = Regex.Match(Output, @"Extra:0 / (\d)\(False\) Picking:0 / (\d)");
+        Assert.InRange(int.Parse(maxima.Groups[1].Value), 2, 3);
+        Assert.InRange(int.Parse(maxima.Groups[2].Value), 0, 1);
         Assert.EndsWith("N", choices);
-        Assert.InRange(choices.Count(c => c == '1'), 2, 3);
-        Assert.InRange(choices.Count(c => c == '2'), 0, 1);
+        Assert.Equal(maxima.Groups[1].Value, choices.Count(c => c == '1').ToString());
+        Assert.Equal(maxima.Groups[2].Value, choices.Count(c => c == '2').ToString());
         Assert.Equal(1, choices.Count(c => c == 'N'));
     }
 
