@@ -259,7 +259,6 @@ namespace UnityEngine
     public static class Random
     {
         static System.Random random = new System.Random();
-        public static void InitState(int seed) { random = new System.Random(seed); }
         public static int Range(int min, int max) { return random.Next(min, max); }
     }
 
