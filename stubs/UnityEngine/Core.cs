@@ -132,7 +132,7 @@ namespace UnityEngine
         static IEnumerable<MonoBehaviour> Live()
         {
             return objects.ToArray().SelectMany(o => o.GetComponents<MonoBehaviour>())
-                .Where(b => b.enabled && b.gameObject.activeInHierarchy && objects.Contains(b.gameObject));
+                .Where(b => b.enabled && b.gameObject.activeInHierarchy);
         }
 
         // One frame: a pending scene load, then Start, Update, invokes, coroutines and OnGUI.
@@ -146,12 +146,12 @@ namespace UnityEngine
             foreach (var i in invokes.Where(i => i.Item3 <= Time.now + 1e-6).ToArray())
             {
                 invokes.Remove(i);
-                if (objects.Contains(i.Item1.gameObject)) Send(i.Item1, i.Item2);
+                Send(i.Item1, i.Item2);
             }
             foreach (var c in coroutines.ToArray())
             {
                 var op = c.routine.Current as AsyncOperation;
-                if (c.frame != frameCount && (op == null || op.isDone) && coroutines.Contains(c)) Step(c);
+                if (c.frame != frameCount && (op == null || op.isDone)) Step(c);
             }
             foreach (var b in Live()) Send(b, "OnGUI");
             GUILayout.EndFrame();
