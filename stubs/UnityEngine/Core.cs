@@ -39,7 +39,6 @@ namespace UnityEngine
 
     public class Coroutine
     {
-        internal MonoBehaviour owner;
         internal IEnumerator routine;
         internal int frame;
     }
@@ -50,7 +49,7 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
-            var c = new Coroutine { owner = this, routine = routine };
+            var c = new Coroutine { routine = routine };
             PlayerLoop.coroutines.Add(c);
             PlayerLoop.Step(c);
             return c;
@@ -77,7 +76,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return (Transform)components[0]; } }
-        public bool activeSelf { get { return active; } }
         public bool activeInHierarchy { get { return active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
 
         public void SetActive(bool value)
