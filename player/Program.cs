@@ -12,7 +12,7 @@ public static class Program
 {
     public static void Main(string[] args)
     {
-        Application.persistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Jalbevik");
+        Application.persistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "Jalbevik");
         Scenes.Register();
         SceneManager.LoadSceneAsync(args.Length > 0 ? args[0] : "Title");
         PlayerLoop.Frame();

@@ -17,7 +17,7 @@ namespace UnityEngine
         static List<string> drawing = new List<string>();
         static string click;
 
-        // The controls of the last frame, and the player's click on the control showing that text.
+        // The controls of the last frame, and the player's click on the control showing that text (its surrounding spaces trimmed).
         public static List<string> Controls = new List<string>();
         public static void Click(string text) { click = text; }
 
@@ -35,14 +35,14 @@ namespace UnityEngine
         public static int SelectionGrid(int selected, string[] texts, int xCount, GUIStyle style, params GUILayoutOption[] options)
         {
             for (int i = 0; i < texts.Length; i++) drawing.Add((i == selected ? "(*) " : "( ) ") + texts[i]);
-            int clicked = Array.IndexOf(texts, click);
+            int clicked = Array.FindIndex(texts, t => t.Trim() == click);
             return clicked >= 0 ? clicked : selected;
         }
 
         public static bool Button(string text, params GUILayoutOption[] options)
         {
             drawing.Add("[" + text + "]");
-            return text == click;
+            return text.Trim() == click;
         }
 
         public static GUILayoutOption Width(float width) { return new GUILayoutOption(); }
