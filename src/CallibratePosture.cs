@@ -77,7 +77,7 @@ public class CallibratePosture : MonoBehaviour
             else
             {
                 if (absCheckForward > ABS_CHEACK_CALLIBRATE_ROTATE
-                    || absCheckUp > ABS_START_CALLIBRATE_ROTATE
+                    || absCheckUp > ABS_CHEACK_CALLIBRATE_ROTATE
                     )
                 {
                     callibrating = false;

@@ -2,7 +2,7 @@
  * Drives eye-direction blend shapes from two eye locator objects. Start records the averaged local
  * forward axis of both locators as the rest pose. Each frame, Update takes the change from that
  * rest axis and scales it by 1000. The sign of each scaled component picks one of two opposing
- * blend shapes, and the magnitude becomes that shape's weight.
+ * blend shapes, and the magnitude becomes that shape's weight; the opposing shape goes back to 0.
  */
 using UnityEngine;
 
@@ -52,6 +52,8 @@ public class DualDeltaLookAtAxis : MonoBehaviour {
 		Vector2 positions = new Vector2(-deltaOrg.z * multiplierX, deltaOrg.x * multiplierY);
 		int x = positions.x >= 0 ? this.RightEyeIndex : this.LeftEyeIndex;
 		int y = positions.y >= 0 ? this.DownEyeIndex : this.UpEyeIndex;
+		skinnedMeshRenderer.SetBlendShapeWeight(positions.x >= 0 ? this.LeftEyeIndex : this.RightEyeIndex, 0);
+		skinnedMeshRenderer.SetBlendShapeWeight(positions.y >= 0 ? this.UpEyeIndex : this.DownEyeIndex, 0);
 		skinnedMeshRenderer.SetBlendShapeWeight(x, Mathf.Abs(positions.x));
 		skinnedMeshRenderer.SetBlendShapeWeight(y, Mathf.Abs(positions.y));
 	}

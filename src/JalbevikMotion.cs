@@ -56,6 +56,7 @@ public class JalbevikMotion {
 	
 	private List<JalbevikFaceData.Param> FaceList;	// 顔アニメ用データ
 	private double FaceStartTime;
+	private float FaceChangeTime;	// 途中で顔を変える秒数、変えた後は-1
 	
 	// ナゴミの声アニメ用計測データ
 	private double VoiceStartTime;	// 現在再生中のナゴミの声の開始時間
@@ -118,6 +119,7 @@ public class JalbevikMotion {
 			
 			PlayVoice( _bridge.LipSync, _loader.GetAudioClip( VoiceDataParam.no ) );
 			ChangeFace( _bridge, VoiceDataParam.first );
+			FaceChangeTime = VoiceDataParam.time;
 			
 			if( VoiceDataParam.time != -1 ) {
 				FaceStartTime = Time.timeSinceLevelLoad;
@@ -162,13 +164,13 @@ public class JalbevikMotion {
 		}
 		
 		// 途中で顔表情変更
-		if( ( VoiceDataParam.time != -1 ) && ( ( Time.timeSinceLevelLoad - FaceStartTime ) >= VoiceDataParam.time ) ) {
+		if( ( FaceChangeTime != -1 ) && ( ( Time.timeSinceLevelLoad - FaceStartTime ) >= FaceChangeTime ) ) {
 			ChangeFace( _bridge, VoiceDataParam.second );
-			VoiceDataParam.time = -1;
+			FaceChangeTime = -1;
 		}
 		// 元に戻るタイミング
 		// SequenceController.LateUpdateで通常表情にする
-		else if( VoiceDataParam.time== -1 && !_bridge.LipSync.isTalking ) {
+		else if( FaceChangeTime== -1 && !_bridge.LipSync.isTalking ) {
 			ChangeNomalFace( _bridge );
 		}
 	}

@@ -120,6 +120,10 @@ public class MainTests : GameTest
         Assert.False(Get<UnityChan.AutoBlink>("Face").isActive);
         Until(() => face.GetBlendShapeWeight(0) == 100, 1);
         Assert.True(Get<UnityChan.AutoBlink>("Face").isActive);
+
+        Load("Main");
+        face = Get<SkinnedMeshRenderer>("Face");
+        Until(() => face.GetBlendShapeWeight(1) == 100, 5);
     }
 
     [Fact]

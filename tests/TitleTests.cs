@@ -164,7 +164,7 @@ public class TitleTests : GameTest
         Until(() => Active("Head"));
         Run("rotate Head 30 0 0", "wait 0.5");
         Assert.DoesNotContain("CalibrationScreen plays", Output);
-        Run("rotate Head 0 0 0", "wait 0.5", "rotate Head 0 0 15");
+        Run("rotate Head 0 0 0", "wait 0.5", "rotate Head 0 0 45");
         Assert.Contains("CalibrationScreen plays 7", Output);
         Run("wait 3");
         Assert.DoesNotContain("CalibrationScreen plays 5", Output);

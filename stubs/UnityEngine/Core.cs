@@ -288,22 +288,26 @@ namespace UnityEngine
         public static void SetInt(string key, int value) { Write(key, value.ToString()); }
     }
 
-    // Unity's Resources folder: the Resources folder copied beside the build.
+    // Unity's Resources folder: the Resources folder copied beside the build. As in Unity, a path
+    // loaded once hands back the same asset object for the rest of the run.
     public static class Resources
     {
         static readonly JsonSerializerOptions json = new JsonSerializerOptions { IncludeFields = true };
+        static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
 
         public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
 
         public static Object Load(string path, Type systemTypeInstance)
         {
             string file = Path.Combine(AppContext.BaseDirectory, "Resources", path);
-            Object asset = null;
+            Object asset;
+            if (loaded.TryGetValue(systemTypeInstance + ":" + path, out asset)) return asset;
             if (typeof(ScriptableObject).IsAssignableFrom(systemTypeInstance) && File.Exists(file + ".json"))
                 asset = (Object)JsonSerializer.Deserialize(File.ReadAllText(file + ".json"), systemTypeInstance, json);
             else if (systemTypeInstance == typeof(Sprite) && File.Exists(file + ".png"))
                 asset = new Sprite();
             if (asset != null) asset.name = Path.GetFileName(path);
+            if (asset != null) loaded.Add(systemTypeInstance + ":" + path, asset);
             return asset;
         }
     }
