@@ -23,7 +23,6 @@ public abstract class GameTest
         Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         TitleManager.SkipStart = false;
         Scenes.Register();
-        Scenes.Settings = Resources.Load<GlobalSettings>("GlobalSettings");
         Scenes.Settings.VersionURLReleaseAndroid = "file://" + Server + "/version.txt";
         Scenes.Settings.AssetBundleURLReleaseAndroid = "file://" + Server + "/voice.bundle";
         GlobalSettings.ResetMainTalkSequence(Scenes.Settings);

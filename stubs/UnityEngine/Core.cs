@@ -299,15 +299,19 @@ namespace UnityEngine
 
         public static Object Load(string path, Type systemTypeInstance)
         {
-            string file = Path.Combine(AppContext.BaseDirectory, "Resources", path);
+            string key = systemTypeInstance + ":" + path;
             Object asset;
-            if (loaded.TryGetValue(systemTypeInstance + ":" + path, out asset)) return asset;
+            if (loaded.TryGetValue(key, out asset)) return asset;
+            string file = Path.Combine(AppContext.BaseDirectory, "Resources", path);
             if (typeof(ScriptableObject).IsAssignableFrom(systemTypeInstance) && File.Exists(file + ".json"))
                 asset = (Object)JsonSerializer.Deserialize(File.ReadAllText(file + ".json"), systemTypeInstance, json);
             else if (systemTypeInstance == typeof(Sprite) && File.Exists(file + ".png"))
                 asset = new Sprite();
-            if (asset != null) asset.name = Path.GetFileName(path);
-            if (asset != null) loaded.Add(systemTypeInstance + ":" + path, asset);
+            if (asset != null)
+            {
+                asset.name = Path.GetFileName(path);
+                loaded.Add(key, asset);
+            }
             return asset;
         }
     }
