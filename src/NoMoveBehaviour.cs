@@ -9,13 +9,13 @@ public class NoMoveBehaviour : StateMachineBehaviour {
 	// OnStateEnter is called when a transition starts and the state machine starts to evaluate this state
 	override public void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) {
 		int pos = animator.GetInteger("Locator");
-		int tmp = pos;
-		if (stateInfo.IsName("Base Layer.No Move.Hand One")) tmp = 231;
-		if (stateInfo.IsName("Base Layer.No Move.Hand On Hip")) tmp = 14;
-		// Any other state leaves tmp equal to pos, so nothing is set.
-		if (tmp != pos) {
+		int locator = pos;
+		if (stateInfo.IsName("Base Layer.No Move.Hand One")) locator = (int)JalbevikMotion.JalbevikLocator.Locator_23_1;
+		if (stateInfo.IsName("Base Layer.No Move.Hand On Hip")) locator = (int)JalbevikMotion.JalbevikLocator.Locator_14;
+		// Any other state leaves locator equal to pos, so nothing is set.
+		if (locator != pos) {
 			animator.SetTrigger("LocatorChange");
-			animator.SetInteger("Locator", tmp);
+			animator.SetInteger("Locator", locator);
 		}
 	}
 }
