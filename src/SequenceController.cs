@@ -124,8 +124,6 @@ public class SequenceController : MonoBehaviour,
 			// 最初以外は規定の再生箇所から始める
 			setCurrentMotion( JalbevikMotion.JalbevikScene.Awake, 2, JalbevikMotion.JalbevikLocator.Locator_7, false );
 		}
-		
-		return;
 	}
 	
 	// Update is called once per frame
@@ -167,14 +165,12 @@ public class SequenceController : MonoBehaviour,
 	private void updateJalbevik() {
 
 		UnityChanLipSync lipSync = JalbevikBridgeInstance.LipSync;
-		SkinnedMeshRenderer skinFace = JalbevikBridgeInstance.SkinFace;
 
 		int sequenceNo = CurrentMotion.SequenceNo;
-		int voiceNo = ( CurrentMotion.VoiceDataParam != null ) ? CurrentMotion.VoiceDataParam.no : -1;
 		
 		// シーン/体位変更判定
 		bool sceneChenged = ( LastSceneNo != CurrentMotion.SceneNo );
-		bool postureChanged = ( ( LastPosture != UserTracker.Posture ) || sceneChenged ) ? true : false;
+		bool postureChanged = ( LastPosture != UserTracker.Posture ) || sceneChenged;
 		LastSceneNo = CurrentMotion.SceneNo;
 		LastPosture = UserTracker.Posture;
 		
@@ -606,13 +602,13 @@ public class SequenceController : MonoBehaviour,
 	}
 	
 	private void setActiveEndDialog() {
-		bool crtTarget = ( ( this.CurrentMotion.SceneNo != JalbevikMotion.JalbevikScene.Ending ) &&
+		bool canEnd = ( ( this.CurrentMotion.SceneNo != JalbevikMotion.JalbevikScene.Ending ) &&
 					   	   ( this.CurrentMotion.SceneNo != JalbevikMotion.JalbevikScene.Continue ) &&
 					   	   ( this.CurrentMotion.SceneNo != JalbevikMotion.JalbevikScene.OneMore ) &&
 					   	   ( this.CurrentMotion.SceneNo != JalbevikMotion.JalbevikScene.EndOfEnd ) &&
 					   	   ( LastPart != JalbevikPart.Ending )
 					   	  );
-		this.EndDialog.TouchGUI.SetActive( crtTarget );
+		this.EndDialog.TouchGUI.SetActive( canEnd );
 	}
 	
 	private void EndOfLoad() {
