@@ -93,12 +93,11 @@ public class JalbevikMotion {
 		LocatorType = _locatorType;
 		MoveCount = _moveCount;
 	
-		Sleeping = ( ( _posture == SleepPostureTracker.SleepPosture.None ) || ( _posture == SleepPostureTracker.SleepPosture.Sit ) ) ? false : true;
+		Sleeping = !( ( _posture == SleepPostureTracker.SleepPosture.None ) || ( _posture == SleepPostureTracker.SleepPosture.Sit ) );
 		
 		_bridge.Animator.SetInteger( MECANIM_KEY_Scene, ( int )SceneNo );
 		_bridge.Animator.SetInteger( MECANIM_KEY_Sequence, SequenceNo );
 	
-		_bridge.Animator.SetInteger( MECANIM_KEY_Scene, ( int )SceneNo );
 		_bridge.Animator.SetInteger( MECANIM_KEY_Locator, ( int )LocatorType );
 		_bridge.Animator.SetBool( MECANIM_KEY_LocatorChange, ( LocatorType != prevLocatorType ) );
 		_bridge.Animator.SetInteger( MECANIM_KEY_MoveCount, MoveCount );
@@ -146,8 +145,8 @@ public class JalbevikMotion {
 			bridge.SkinFace.SetBlendShapeWeight( p.BlendShapesIndex, weight );
 		}
 	
-		bridge.EyeBlink.isActive = ( blendinfo.EyeBlinkEnable == 0 ) ? false : true;
-		bridge.LipSync.isSyncActive = ( blendinfo.LipSyncEnable == 0 ) ? false : true;
+		bridge.EyeBlink.isActive = ( blendinfo.EyeBlinkEnable != 0 );
+		bridge.LipSync.isSyncActive = ( blendinfo.LipSyncEnable != 0 );
 	}
 
 	// 顔表情を通常表情にする
