@@ -76,7 +76,7 @@ public class SleepPostureTracker : MonoBehaviour
 
         bool isUpHitAria = false;
         bool isForwardHitAria = false;
-        bool isSummitHitAria = false;
+        bool isSideHitAria = false;
 
         int mask;
         Ray ray;
@@ -92,48 +92,48 @@ public class SleepPostureTracker : MonoBehaviour
 
         mask = LayerMask.GetMask("SleepSideHitArea");
         ray = new Ray(targetObj.transform.position, targetObj.transform.forward);
-        isSummitHitAria = Physics.Raycast(ray , out hit, 10, mask);
+        isSideHitAria = Physics.Raycast(ray , out hit, 10, mask);
 
         bool isleftSide = false;
-        if (isSummitHitAria)
+        if (isSideHitAria)
         {
             isleftSide = hit.collider.gameObject.tag == "HeadLeft";
         }
 
-        SleepPosture posutre = SleepPosture.None;
+        SleepPosture posture = SleepPosture.None;
 
         if (isForwardHitAria)
         {
-            posutre = SleepPosture.Vertical_downsleep;
+            posture = SleepPosture.Vertical_downsleep;
         }
         else if (isUpHitAria)
         {
-            if (isSummitHitAria)
+            if (isSideHitAria)
             {
-                posutre = isleftSide ? SleepPosture.Horizontal_Left_Sleep : SleepPosture.Horizontal_Right_Sleep;
+                posture = isleftSide ? SleepPosture.Horizontal_Left_Sleep : SleepPosture.Horizontal_Right_Sleep;
             }
             else
             {
-                posutre = SleepPosture.Vertical_UpSleep;
+                posture = SleepPosture.Vertical_UpSleep;
             }
         }
         else
         {
-            posutre = SleepPosture.Sit;
+            posture = SleepPosture.Sit;
         }
 
 
         // 姿勢変化するならならば、始点と終点をセットする
-        if (_NextPosture != posutre && posutre != SleepPosture.None) // 状態が変わっていて、かつ空ではない
+        if (_NextPosture != posture && posture != SleepPosture.None) // 状態が変わっていて、かつ空ではない
         {
             // 移動の予約
-            _NextPosture = posutre;
+            _NextPosture = posture;
             StartTime = Time.timeSinceLevelLoad; // 移動開始時間
             StartPosition = CardboardRoot.transform.position;
 
             // 移動終了地点の決定
             EndPosition = HeadSpotSit.transform.position;
-            switch (posutre)
+            switch (posture)
             {
                 case SleepPosture.Sit:
                     EndPosition = HeadSpotSit.transform.position;
