@@ -19,9 +19,9 @@ public class FaceGui
 	/// <summary>
 	/// Parameter order is name, index, weight, while fields are assigned in a different order.
 	/// </summary>
-	public FaceGui(string _name, int _index, float _wight){
+	public FaceGui(string _name, int _index, float _weight){
 		Name = _name;
-		Weight = _wight;
+		Weight = _weight;
 		Index = _index;
 	}
 }
@@ -130,12 +130,12 @@ public class gui : MonoBehaviour
 	};
 
 	/// <summary>
-	/// These selections persist between OnGUI calls. lastMosName identifies the current motion by
+	/// These selections persist between OnGUI calls. lastMotionName identifies the current motion by
 	/// Name, so motion names must be unique for the lookup to find the right entry.
 	/// </summary>
 	int selFace = 0;
 	int selPos = 0;
-	string lastMosName = "";
+	string lastMotionName = "";
 	/**
 	 * 初期化処理
 	 */
@@ -207,7 +207,7 @@ public class gui : MonoBehaviour
 		// The position of the last motion in the full table selects which slice is offered next. A
 		// name not found gives -1, which matches no branch, so pos and end stay 0 and only the
 		// first entry is shown.
-		int searchIndex = seekIndexFromMotionName(JalbevikMotionList, lastMosName);
+		int searchIndex = seekIndexFromMotionName(JalbevikMotionList, lastMotionName);
 		if (searchIndex == 0 || searchIndex == 1) {
 			pos = 0;
 			end = 2;
@@ -247,7 +247,7 @@ public class gui : MonoBehaviour
 
 		// Now an index within the slice. For entries 6 to 9 the slice is entry 3 alone, so this
 		// returns -1 and no cell is highlighted.
-		searchIndex = seekIndexFromMotionName(pickup, lastMosName);
+		searchIndex = seekIndexFromMotionName(pickup, lastMotionName);
 			
 		// With -1 as the selection, the grid returns -1 until a cell is clicked, hence the check
 		// below.
@@ -257,7 +257,7 @@ public class gui : MonoBehaviour
 		{
 			JalbevikMotionTest jalbevikItem = pickup[newIndex];
 			// Clicking the entry that is already current does nothing.
-			if (lastMosName != jalbevikItem.Name) {
+			if (lastMotionName != jalbevikItem.Name) {
 				setJalbevikMotion(jalbevikItem);
 				// The viewer is moved only when the entry's Sleeping flag disagrees with the
 				// current pose.
@@ -265,7 +265,7 @@ public class gui : MonoBehaviour
 					UserPositionChange(UserPositonList[jalbevikItem.Sleeping ? (int)UserPositionType.Sleep : (int)UserPositionType.Front]);
 					selPos = jalbevikItem.Sleeping ? (int)UserPositionType.Sleep : (int)UserPositionType.Front;
 				}
-				lastMosName = jalbevikItem.Name;
+				lastMotionName = jalbevikItem.Name;
 			}
 		}	
 
@@ -309,7 +309,7 @@ public class gui : MonoBehaviour
 			UserPositionChange(UserPositonList[item.Sleeping ? (int)UserPositionType.Sleep : (int)UserPositionType.Front]);
 			selPos = item.Sleeping ? (int)UserPositionType.Sleep : (int)UserPositionType.Front;
 		}
-		lastMosName = item.Name;
+		lastMotionName = item.Name;
 	}
 
 	/// <summary>
