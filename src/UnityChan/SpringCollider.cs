@@ -1,5 +1,5 @@
 /*
- * In the code shown, radius is used only to draw a green wire sphere when the object is selected.
+ * radius is used only to draw a green wire sphere when the object is selected.
  */
 using UnityEngine;
 
