@@ -13,9 +13,9 @@ public class EndDialogGUI : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		bool DebugUIState = Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Began;
+		bool touchBegan = Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Began;
 
-		if( DebugUIState && Sequence == 0 && !JalbevikUtility.isGamebObjectActive(WindowObject) ) {
+		if( touchBegan && Sequence == 0 && !JalbevikUtility.isGamebObjectActive(WindowObject) ) {
 			Sentence.text = FIRST_SENTENCE;
 			DialogAnimator.SetTrigger("Open");
 		}
